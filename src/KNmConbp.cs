@@ -14,7 +14,7 @@ namespace KNmConbpBD
     [Guid("CF416962-0044-4C23-9F2E-BD7CAAD864C1")]
     public interface IKNmConbp
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string service);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 
@@ -45,8 +45,8 @@ namespace KNmConbpBD
         Object g_data_out = null;
         String g_Txterror = null;
 
-        String g_valueA = null;
-        String g_valueB = null;
+        String g_server = null;
+        String g_service = null;
 
         public KNmConbp()
         {
@@ -54,7 +54,7 @@ namespace KNmConbpBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             int status = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (status != 0)
             {
@@ -62,12 +62,12 @@ namespace KNmConbpBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string service)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = server;
+            g_service = service;
 
-            com = new ServiceWrapper<IAppServerContract>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IAppServerContract>(server, service).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
