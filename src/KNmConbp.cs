@@ -39,7 +39,7 @@ namespace KNmConbpBD
     [ProgId("KNmConbpBD.KNmConbp")]
     public class KNmConbp : IKNmConbp, Midas.IAppServer, IDisposable
     {
-        IAppServerContract com;
+        IAppServerContract appServer;
         String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         Object g_data_in = null;
         Object g_data_out = null;
@@ -67,7 +67,7 @@ namespace KNmConbpBD
             g_server = server;
             g_service = service;
 
-            com = new ServiceWrapper<IAppServerContract>(server, service).Channel;
+            appServer = new ServiceWrapper<IAppServerContract>(server, service).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -75,7 +75,7 @@ namespace KNmConbpBD
             object retorno;
             try
             {
-                retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                retorno = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 return retorno ?? DBNull.Value;
             }
@@ -87,7 +87,7 @@ namespace KNmConbpBD
             {
                 InicializaServer();
 
-                retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                retorno = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 return retorno ?? DBNull.Value;
             }
@@ -124,7 +124,7 @@ namespace KNmConbpBD
 
             try
             {
-                object retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParams, ref OwnerData);
+                object retorno = appServer.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParams, ref OwnerData);
                 Params = "";
                 return retorno;
             }
@@ -135,7 +135,7 @@ namespace KNmConbpBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParams, ref OwnerData);
+                object retorno = appServer.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParams, ref OwnerData);
                 Params = "";
                 return retorno;
 
@@ -165,7 +165,7 @@ namespace KNmConbpBD
 
             try
             {
-                return com.AS_DataRequest(ProviderName, data);
+                return appServer.AS_DataRequest(ProviderName, data);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -174,7 +174,7 @@ namespace KNmConbpBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, data);
+                return appServer.AS_DataRequest(ProviderName, data);
             }
             catch (System.TimeoutException ex)
             {
@@ -190,7 +190,7 @@ namespace KNmConbpBD
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return appServer.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -200,7 +200,7 @@ namespace KNmConbpBD
             {
                 InicializaServer();
 
-                return com.AS_GetProviderNames();
+                return appServer.AS_GetProviderNames();
             }
             catch (System.TimeoutException ex)
             {
@@ -216,7 +216,7 @@ namespace KNmConbpBD
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return appServer.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -226,7 +226,7 @@ namespace KNmConbpBD
             {
                 InicializaServer();
 
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return appServer.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException ex)
             {
@@ -242,7 +242,7 @@ namespace KNmConbpBD
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return appServer.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -251,7 +251,7 @@ namespace KNmConbpBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return appServer.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException ex)
             {
@@ -267,7 +267,7 @@ namespace KNmConbpBD
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                appServer.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -296,7 +296,7 @@ namespace KNmConbpBD
                 object[] pDataIN = (object[])p_data_in;
 
                 object[] pDataOUT;
-                int status = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int status = appServer.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
 
                 p_data_out = pDataOUT;
 
@@ -308,7 +308,7 @@ namespace KNmConbpBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                if (((IClientChannel)com).State != CommunicationState.Opened)
+                if (((IClientChannel)appServer).State != CommunicationState.Opened)
                 {
                     throw new COMException(ex.Message);
                 }
@@ -341,7 +341,7 @@ namespace KNmConbpBD
             try
             {
                 object[] salida;
-                int status = com.Generic(data, out salida);
+                int status = appServer.Generic(data, out salida);
                 pDataOUT = salida;
                 return status;
             }
@@ -367,7 +367,7 @@ namespace KNmConbpBD
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return appServer.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -391,7 +391,7 @@ namespace KNmConbpBD
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                appServer.ActualizarSalidas(pStCodProg);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -417,7 +417,7 @@ namespace KNmConbpBD
             {
                 object[] data = (object[])pArrPrograma;
                 object[] salida;
-                com.BuscarPathProgramaArreglo(data, pStParams, pStTipUsua, pStCodUsua, out salida);
+                appServer.BuscarPathProgramaArreglo(data, pStParams, pStTipUsua, pStCodUsua, out salida);
                 pDataOUT = salida;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -443,7 +443,7 @@ namespace KNmConbpBD
             try
             {
                 object[] data = (object[])pDataIN;
-                int status = com.GenerarRMT(data);
+                int status = appServer.GenerarRMT(data);
                 return status;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -469,7 +469,7 @@ namespace KNmConbpBD
             try
             {
                 object[] data = (object[])pDataIN;
-                com.AsignaEmpresa(data);
+                appServer.AsignaEmpresa(data);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -495,7 +495,7 @@ namespace KNmConbpBD
             {
                 object[] data = (object[])pDataIN;
                 object[] salida;
-                int status = com.EjecutarSQL(data, out salida, out pStError);
+                int status = appServer.EjecutarSQL(data, out salida, out pStError);
                 pDataOUT = salida;
                 return status;
             }
@@ -523,15 +523,15 @@ namespace KNmConbpBD
 
         public void Dispose()
         {
-            if (com != null)
+            if (appServer != null)
             {
-                if (((IClientChannel)com).State == CommunicationState.Faulted)
+                if (((IClientChannel)appServer).State == CommunicationState.Faulted)
                 {
-                    ((IClientChannel)com).Abort();
+                    ((IClientChannel)appServer).Abort();
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((ICommunicationObject)(IClientChannel)appServer).Close();
                 }
             }
         }
