@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.CodeDom.Compiler;
 
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using KactusDiscovery;
 using KactusBridge.ServiceReference;
 using Midas;
@@ -113,7 +112,7 @@ namespace KNmConbpBD
 
             object[] oParams;
 
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 oParams = (object[])Params;
             }
@@ -178,7 +177,7 @@ namespace KNmConbpBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message); ;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -204,7 +203,7 @@ namespace KNmConbpBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message); ;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -230,7 +229,7 @@ namespace KNmConbpBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message); ;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -255,7 +254,7 @@ namespace KNmConbpBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message); ;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -279,7 +278,7 @@ namespace KNmConbpBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message); ;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -329,7 +328,7 @@ namespace KNmConbpBD
         {
             object[] data;
 
-            if ((pDataIN is DBNull))
+            if (pDataIN is DBNull)
             {
                 data = new object[] { "" };
             }
@@ -531,7 +530,7 @@ namespace KNmConbpBD
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)appServer).Close();
+                    ((IClientChannel)appServer).Close();
                 }
             }
         }
