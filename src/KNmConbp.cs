@@ -71,12 +71,9 @@ namespace KNmConbpBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object retorno;
             try
             {
-                retorno = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                return retorno ?? DBNull.Value;
+                return appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -86,9 +83,7 @@ namespace KNmConbpBD
             {
                 InicializaServer();
 
-                retorno = appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                return retorno ?? DBNull.Value;
+                return appServer.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (System.TimeoutException ex)
             {
@@ -292,10 +287,8 @@ namespace KNmConbpBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pDataIN = (object[])p_data_in;
-
                 object[] pDataOUT;
-                int status = appServer.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int status = appServer.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
 
                 p_data_out = pDataOUT;
 
@@ -414,9 +407,8 @@ namespace KNmConbpBD
         {
             try
             {
-                object[] data = (object[])pArrPrograma;
                 object[] salida;
-                appServer.BuscarPathProgramaArreglo(data, pStParams, pStTipUsua, pStCodUsua, out salida);
+                appServer.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out salida);
                 pDataOUT = salida;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -441,9 +433,7 @@ namespace KNmConbpBD
         {
             try
             {
-                object[] data = (object[])pDataIN;
-                int status = appServer.GenerarRMT(data);
-                return status;
+                return appServer.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -467,8 +457,7 @@ namespace KNmConbpBD
         {
             try
             {
-                object[] data = (object[])pDataIN;
-                appServer.AsignaEmpresa(data);
+                appServer.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -492,9 +481,8 @@ namespace KNmConbpBD
         {
             try
             {
-                object[] data = (object[])pDataIN;
                 object[] salida;
-                int status = appServer.EjecutarSQL(data, out salida, out pStError);
+                int status = appServer.EjecutarSQL((object[])pDataIN, out salida, out pStError);
                 pDataOUT = salida;
                 return status;
             }
